@@ -153,5 +153,6 @@ public class EquipUtilHelper : MonoBehaviour
     }
     private void ErrorDubug(string content)
     {
+        Debug.LogError("GetItemDesp gave up: " + content);
     }
 }

@@ -50,5 +50,16 @@ public class ItemUtil
     }
     private static void ClearAllNewTip(int leftValue, int rightValue)
     {
+        lock (Global.mInterClient.mMainCharacter.mItems)
+        {
+            foreach (object tmp in Global.mInterClient.mMainCharacter.mItems.Values)
+            {
+                InterMsg.InterItem it = (InterMsg.InterItem)tmp;
+                if (it.mPosition >= leftValue && it.mPosition < rightValue)
+                {
+                    it.mIsNew = false;
+                }
+            }
+        }
     }
 }

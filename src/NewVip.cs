@@ -145,7 +145,12 @@ public class NewVip : MonoBehaviour {
     }
 
     private void SetMainTexture(int id) {
-
+        Transform t = transform.FindChild("MainTexture");
+        UITexture tex = t == null ? null : t.GetComponent<UITexture>();
+        if (tex != null) {
+            tex.mainTexture = Global.TextAssetToTexture("NewVip/vip" + id);
+            tex.MakePixelPerfect();
+        }
     }
 
     public void OnChongZhiClick() {

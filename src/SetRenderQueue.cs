@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// 渲染队列设置.
+/// </summary>
+public class SetRenderQueue : MonoBehaviour
+{
+    public int mRenderQueue = 3000;
+}
