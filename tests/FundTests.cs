@@ -1,18 +1,14 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-[Collection("scene")]
 public class FundTests
 {
     [Fact]
     public void FundWindowShowsOffersAndBuySendsKey()
     {
-        string script = Path.GetTempFileName();
-        File.WriteAllText(script, "connect\nchar\tmName=a\tmLevel=52\tmLoadtime=1767267000\nmap\tm1\n\n" +
+        Scripts.Load(Scripts.Connect + "\n" +
             "on IconTalk\tfoundation\t\t100\nwindow\t基金\t\tSetDate\tE_100_250_jj1_100#E_500_1500_jj2#D_1000_4000_jj3?\n\n" +
             "on IconTalk\tfoundation\t\tjj1\nwindow\t基金\t\tBuyDown\tjj1?\n");
-        Scene.Load(script);
         Assert.True(Scene.Enter());
         JiJin win = Scene.Open<JiJin>("基金", 9);
         Assert.True(Scene.StepUntil(() => win.mLab[0].text != ""));
