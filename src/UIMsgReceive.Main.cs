@@ -41,6 +41,8 @@ public partial class UIMsgReceive : MonoBehaviour
     public NewVip mNewVip { get; set; }
 
     public UIAtlas Res_ItemEffect;
+    //五行(元素)光效图集, 登记为 Global.WuXingAtlas
+    public UIAtlas Res_WuXingEffect;
     public UIAtlas SelectedEffect;
     public UIPanel mMainPanel;
     public AudioSource mDengLuSound;
@@ -103,6 +105,7 @@ public partial class UIMsgReceive : MonoBehaviour
     {
         Global.mUIReceive = gameObject;
         Global.uiMsgReceive = this;
+        Global.WuXingAtlas = Res_WuXingEffect;
     }
 
     void Start()
