@@ -267,8 +267,7 @@ public class QWFW : MonoBehaviour {
 	
 	void Item_Click(GameObject obj){
 		SevenDayItem OneSlot = obj.GetComponent<SevenDayItem>();
-		// The tip receives Pos, not TypeID, as the item key.
-		_UIMsgReceive.itemTipPanel.Init(null,OneSlot.Pos,string.Empty,true,true);
+		_UIMsgReceive.itemTipPanel.Init(null,OneSlot.TypeID,string.Empty,true,true);
 		_UIMsgReceive.itemTipPanel.mTargetTip = SelectedEffect.gameObject;
 		SelectedEffect.gameObject.transform.parent = obj.transform.parent;
 		SelectedEffect.gameObject.transform.localScale = new Vector3(obj.transform.localScale.x,obj.transform.localScale.y,obj.transform.localScale.z);
