@@ -310,6 +310,7 @@ namespace UnityEngine
             }
             foreach (Transform t in src.transform.mChildren)
             {
+                if (t.gameObject.mAsset) continue; // a prefab the original refers to: shared, as Unity does
                 GameObject child = CloneGo(t.gameObject, map, pairs);
                 child.transform.SetParentRaw(g.transform);
             }

@@ -20,7 +20,7 @@ namespace UnityEngine
         {
             if (other == null) return mDestroyed;
             Object o = other as Object;
-            if (o == null) return false;
+            if (ReferenceEquals(o, null)) return false;
             return this == o;
         }
         static bool Dead(Object o) { return ReferenceEquals(o, null) || o.mDestroyed; }
