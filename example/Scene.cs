@@ -52,7 +52,11 @@ public static class Scene
     /// <summary>Registers the window T as the prefab of a full-screen menu and opens it as the HUD does (uiToui type 1).</summary>
     public static T Open<T>(string menu, int listCount = 6) where T : Component
     {
-        EngineHost.RegisterPrefab("FullShield/" + menu, EngineHost.Build<T>(menu, listCount, true).gameObject);
+        T win = EngineHost.Build<T>(menu, listCount, true);
+        // The scene's receiver, wired as the host would; the builder's own stays off.
+        foreach (System.Reflection.FieldInfo f in typeof(T).GetFields())
+            if (f.FieldType == typeof(UIMsgReceive)) { ((UIMsgReceive)f.GetValue(win)).gameObject.SetActive(false); f.SetValue(win, UI); }
+        EngineHost.RegisterPrefab("FullShield/" + menu, win.gameObject);
         UI.uiToui(new InterSource.Msgparam(1, new FullShieldWindowMsg(menu)));
         GameObject go = GameObject.Find(menu);
         return go == null ? null : go.GetComponent<T>();
