@@ -18,4 +18,20 @@ public class FundTests
         Assert.True(Scene.Received("IconTalk\tfoundation\t\tjj1"));
         Assert.True(Scene.StepUntil(() => win.D[0].activeSelf));
     }
+
+    [Fact]
+    public void FundOfferStateRatioAndLimitText()
+    {
+        Scripts.Load(Scripts.Connect);
+        Assert.True(Scene.Enter());
+        JiJin win = Scene.Open<JiJin>("基金", 9);
+        Scene.UI.UpdateAfWindow("基金", "", "SetDate", "D_300_1000_a_50#E_200_500_b#E_1_2?");
+        Assert.True(win.D[0].activeSelf && !win.E[0].activeSelf);
+        Assert.True(win.E[1].activeSelf && !win.D[1].activeSelf);
+        Assert.Equal("3倍", win.mLab[2].text);
+        Assert.Equal("2倍", win.mLab[5].text);
+        Assert.Equal("累计充值50元", win.transform.FindChild("limit0").GetComponent<UILabel>().text);
+        Assert.Equal("", win.transform.FindChild("limit1").GetComponent<UILabel>().text);
+        Assert.Equal("", win.mLab[6].text + win.BTMsg[2]);
+    }
 }
