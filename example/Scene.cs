@@ -37,7 +37,7 @@ public static class Scene
             g.transform.parent = UI.leftTopController.NewVipButtonBg.transform;
         }
         EngineHost.Build<EquipUtilHelper>("EquipUtilHelper");
-        Global.netload = EngineHost.Build<NetLoad>("NetLoad");
+        EngineHost.Build<NetLoad>("NetLoad");
         return UI;
     }
 

@@ -6,6 +6,11 @@ using UnityEngine;
 /// </summary>
 public class NetLoad : MonoBehaviour
 {
+    void Awake()
+    {
+        Global.netload = this;
+    }
+
     public void LoadData(string relPath, LoadCallback cb, object param)
     {
         StartCoroutine(Load(StaticData.MAINURL + relPath, cb, param));

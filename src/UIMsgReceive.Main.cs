@@ -43,6 +43,8 @@ public partial class UIMsgReceive : MonoBehaviour
     public UIAtlas Res_ItemEffect;
     //五行(元素)光效图集, 登记为 Global.WuXingAtlas
     public UIAtlas Res_WuXingEffect;
+    //物品图集, 登记为 Global.ItemAtlas
+    public UIAtlas Res_ItemAtlas;
     public UIAtlas SelectedEffect;
     public UIPanel mMainPanel;
     public AudioSource mDengLuSound;
@@ -106,6 +108,7 @@ public partial class UIMsgReceive : MonoBehaviour
         Global.mUIReceive = gameObject;
         Global.uiMsgReceive = this;
         Global.WuXingAtlas = Res_WuXingEffect;
+        Global.ItemAtlas = Res_ItemAtlas;
     }
 
     void Start()

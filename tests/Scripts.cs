@@ -8,7 +8,7 @@ using Xunit;
 static class Scripts
 {
     /// <summary>On connect: a level 52 character at 11:30 (UTC) on a map.</summary>
-    public const string Connect = "connect\nchar\tmName=a\tmLevel=52\tmLoadtime=1767267000\nmap\tm1\n";
+    public const string Connect = "connect\nchar\tmName=a\tmLevel=52\tmJob=100\tmLoadtime=1767267000\nmap\tm1\n";
 
     /// <summary>Writes the script to a file and loads the scene with it.</summary>
     public static UIMsgReceive Load(string script)

@@ -70,7 +70,7 @@ namespace InterMsg
         public void GetItemDesp(int typeID, string name) { Send("GetItemDesp", typeID, name); }
         public void GetGift(int type) { Send("GetGift", type); }
         public void ChangeAttackMode(int mode) { Send("ChangeAttackMode", mode); }
-        public void DoGemStoneInlay(int pos, int gem1, int gem2, int gem3, int gem4) { Send("DoGemStoneInlay", pos, gem1, gem2, gem3, gem4); }
+        public void DoGemStoneInlay(int gem1, int gem2, int gem3, int gem4, int pos) { Send("DoGemStoneInlay", gem1, gem2, gem3, gem4, pos); }
 
         private void Send(string method, params object[] args)
         {
