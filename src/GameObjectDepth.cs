@@ -5,5 +5,4 @@ using UnityEngine;
 /// </summary>
 public class GameObjectDepth : MonoBehaviour
 {
-    public int mDepth;
 }

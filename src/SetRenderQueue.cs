@@ -5,5 +5,4 @@ using UnityEngine;
 /// </summary>
 public class SetRenderQueue : MonoBehaviour
 {
-    public int mRenderQueue = 3000;
 }

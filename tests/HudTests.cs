@@ -112,7 +112,7 @@ public class HudTests
         EngineHost.Run(1f);
         Assert.Equal(0f, l.RolePanel.transform.localPosition.y);
         GameObject crit = new GameObject("crit");
-        crit.AddComponent<RisingText>().mLife = 100;
+        crit.AddComponent<RisingText>();
         crit.transform.parent = l.transform;
         l.ClearCritText();
         EngineHost.Step();
