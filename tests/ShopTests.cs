@@ -137,6 +137,8 @@ public class ShopTests
             "on SendLuaMsg\tvipNew\t101\t12\nlua\tvipNew\t101\t12;1001x2?\n");
         Assert.True(Scene.Enter());
         NewVip win = Scene.Open<NewVip>("VIP等级");
+        GameObject art = new GameObject("MainTexture");
+        art.AddComponent<UITexture>().transform.parent = win.transform;
         ZXJLItem[] items = null;
         Assert.True(Scene.StepUntil(() => (items = win.rewardParent.GetComponentsInChildren<ZXJLItem>()).Length == 1 && items[0].mIcon.mainTexture != null));
         Assert.Equal("5", items[0].mNum.text);
@@ -145,6 +147,7 @@ public class ShopTests
         Assert.Equal("300/1000", win.chongZhiLable.text);
         Assert.Equal(0.3f, win.chongZhiBar.fillAmount, 3);
         Assert.Equal("newvip13", win.nameSprite.spriteName);
+        Assert.NotNull(art.GetComponent<UITexture>().mainTexture);
         Assert.True(win.arrowsLeft.activeSelf && win.arrowsRight.activeSelf);
         win.gameObject.SendMessage("OnLeftClick", null);
         Assert.True(Scene.StepUntil(() => win.nameSprite.spriteName == "newvip12"));
