@@ -1,10 +1,11 @@
 using UnityEngine;
 
 // The bag window's side of its item slots (EquipButton): the layer a lifted icon is dragged on,
-// the last drop and the slot whose panel is shown.
+// the last drop, the tapped slot and the slot whose panel is shown.
 public class Equip : MonoBehaviour
 {
     public Transform mItemPanelDrag;
+    public int mSelectIndex = -1;
     public int mDragButton = -1;
     public float mDropX;
     public float mDropY;
@@ -20,6 +21,11 @@ public class Equip : MonoBehaviour
         mDropY = msg[2];
         mDragType = (int)msg[3];
         mDropEnter = isEnter;
+    }
+
+    public void ItemClick(int index)
+    {
+        mSelectIndex = index;
     }
 
     public void showPanel(GameObject item)

@@ -10,6 +10,7 @@ public class Transaction : MonoBehaviour
     // slot index -> bag position of the item put there
     public Dictionary<int, int> mTradeItems = new Dictionary<int, int>();
     public int mLastSlot = -1;
+    public int mSelectIndex = -1;
     public GameObject mShowItem;
 
     public void CheckPos(float x, float y, int buttonNum, int itemPos, GameObject item)
@@ -25,6 +26,11 @@ public class Transaction : MonoBehaviour
                 return;
             }
         }
+    }
+
+    public void ItemClick(int index)
+    {
+        mSelectIndex = index;
     }
 
     public void showPanel(GameObject item)

@@ -166,7 +166,7 @@ public class ItemSlotTests
         GameObject panel = new GameObject("ItemPanel");
         EquipButton b = new GameObject("slot").AddComponent<EquipButton>();
         b.transform.parent = panel.transform;
-        b.ItemPanel = panel; b.buttonNum = 3; b.ItemPos = 7; b.isDrag = true; b.DargMessage = "OnDragItem";
+        b.ItemPanel = panel; b.buttonNum = 3; b.ItemPos = 7; b.isDrag = true; b.DargMessage = "OnDragItem"; b.ClickMessage = "ItemClick";
         b.Target = EngineHost.Build<Equip>("Equip");
         b.TransactionTarget = EngineHost.Build<Transaction>("Transaction");
         b.mPortableShop = EngineHost.Build<PortableShop>("PortableShop");
@@ -180,13 +180,18 @@ public class ItemSlotTests
     public void TapsRouteToTheirWindowAndTradeDropFillsSlot()
     {
         EquipButton b = Slot();
+        EngineHost.Click(b.gameObject);
+        Assert.Equal(3, b.Target.mSelectIndex);
         b.isSend = false;
         EngineHost.Click(b.gameObject);
         Assert.Same(b.gameObject, b.Target.mShowItem);
         b.isEquip = false;
         EngineHost.Click(b.gameObject);
         Assert.Same(b.gameObject, b.TransactionTarget.mShowItem);
-        b.isSend = b.isPortable = true;
+        b.isSend = true;
+        EngineHost.Click(b.gameObject);
+        Assert.Equal(3, b.TransactionTarget.mSelectIndex);
+        b.isPortable = true;
         EngineHost.Click(b.gameObject);
         Assert.Equal(3, b.mPortableShop.mSelectIndex);
         b.TransactionTarget.mSlots[2].localPosition = new Vector3(160, 0, 0);
