@@ -30,6 +30,9 @@ public static class Scene
         cam.AddComponent<UICamera>();
         UI._tenLoopSound.AddComponent<AudioSource>();
         UI._HDTSController.HDTSButton.SetActive(false);
+        UI.JiaZai.AddComponent<UIPanel>();
+        UI.loadController.gameObject.AddComponent<UIPanel>();
+        new GameObject("2_ShouFang").transform.parent = UI.LeftTaskPanel.transform.parent;
         foreach (string n in new[] { "newvipLevel1", "newvipLevel2" })
         {
             GameObject g = new GameObject(n);

@@ -150,6 +150,12 @@ public partial class UIMsgReceive : MonoBehaviour
     {
         switch ((string)msg[0])
         {
+            case "char":
+                leftTopController.UpdateYuanbaoJinbi();
+                leftTopController.HpMpUpdate();
+                leftTopController.UpdatePower();
+                if ((bool)msg[1] && DisplayMap.mTarget != null) leftTopController.RebornlevelUp();
+                break;
             case "npctalk":
                 Dictionary<object, object> dict = (Dictionary<object, object>)msg[1];
                 AFEngine.MsgDispatch.Dispatch((uint)INTERMSG_LOCAL.MSGID.WND_NPCTALK, dict);

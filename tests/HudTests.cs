@@ -24,12 +24,15 @@ public class HudTests
         Assert.Equal("[1转] Lv.52", l.Level.text);
         Assert.Equal("15320", string.Concat(l.powerSpriteList.Where(s => s.gameObject.activeSelf).Select(s => s.spriteName)));
         Assert.Equal("FemaleMaster", l.Portrait.spriteName);
-        Scene.Server.Send("char\tmHp=250");
-        Assert.True(Scene.StepUntil(() => Global.mInterClient.mMainCharacter.mHp == 250));
-        l.SendMessage("HpMpUpdate", null);
-        Assert.Equal("25%", l.lblHp.text);
+        l.mLeftTopBG2.alpha = 0;
+        Scene.Server.Send("char\tmHp=250\tmGameMoney=312000000\tmAllce=4521\tmRebornLevel=2");
+        Assert.True(Scene.StepUntil(() => l.lblHp.text == "25%"));
         Assert.Equal("80%", l.lblMp.text);
         Assert.Equal(0.25f * 0.364f, l.hpSprite.fillAmount, 4);
+        Assert.Equal("3亿", l.lblJinbi.text);
+        Assert.Equal("4521", string.Concat(l.powerSpriteList.Where(s => s.gameObject.activeSelf).Select(s => s.spriteName)));
+        EngineHost.Run(3.5f);
+        Assert.InRange(l.mLeftTopBG2.alpha, 0.01f, 0.99f);
     }
 
     [Fact]

@@ -132,24 +132,22 @@ public class SystemTests
     {
         UIMsgReceive ui = Scripts.Load(HudTests.Me);
         Assert.True(Scene.Enter());
-        UIPanel bar = ui.loadController.gameObject.AddComponent<UIPanel>();
+        UIPanel bar = ui.loadController.GetComponent<UIPanel>();
         ui.ShowLoadingBar(0, 7);
         Assert.True(ui.loadController.gameObject.activeSelf);
         Assert.Equal(7, bar.depth);
         Assert.Equal(3007, bar.startingRenderQueue);
         EngineHost.Run(1.2f);
         Assert.False(ui.loadController.gameObject.activeSelf);
-        UIPanel ring = ui.JiaZai.AddComponent<UIPanel>();
+        UIPanel ring = ui.JiaZai.GetComponent<UIPanel>();
         ui.ShowLoadingTip(8, new Vector3(1, 2, 0));
         Assert.True(ui.JiaZai.activeSelf);
         Assert.Equal(8, ring.depth);
         ui.HideLoadingTip();
         Assert.False(ui.JiaZai.activeSelf);
         Assert.Equal(Vector3.zero, ui.JiaZai.transform.localPosition);
-        GameObject shouFang = new GameObject("2_ShouFang");
-        shouFang.transform.parent = ui.transform;
         ui.ShowLeftTaskPanel(false);
-        Assert.False(ui.LeftTaskPanel.activeSelf || shouFang.activeSelf);
+        Assert.False(ui.LeftTaskPanel.activeSelf || ui.transform.FindChild("2_ShouFang").gameObject.activeSelf);
         ui.mActivityNum[4] = 1;
         ui.mActivityNum[5] = 1;
         ui.mDisposeFlag[4] = 1;

@@ -11,7 +11,7 @@ namespace InterMsg
     /// <summary>
     /// The game's network client: one TCP connection, one UTF-8 text line a message, fields split by tab.
     /// Requests go out as "Method\targ1\targ2...". A reader thread applies the server's lines:
-    ///   char\tfield=value...            fields of mMainCharacter (by field name)
+    ///   char\tfield=value...            fields of mMainCharacter (by field name); UI queue: {"char", reborn level raised}
     ///   client\tfield=value...          fields of this client (mGemStoneMaxLevel, mWarState)
     ///   map\tmapid                      mMap.mMap_ID
     ///   item\tpos\tfield=value...       adds or updates mMainCharacter.mItems[pos]
@@ -112,7 +112,9 @@ namespace InterMsg
             switch (f[0])
             {
                 case "char":
+                    int reborn = mMainCharacter.mRebornLevel;
                     lock (mMainCharacter) SetFields(mMainCharacter, f, 1);
+                    Queue(new object[] { "char", mMainCharacter.mRebornLevel > reborn });
                     break;
                 case "client":
                     lock (this) SetFields(this, f, 1);
