@@ -32,6 +32,7 @@ public static class Scene
         UI._HDTSController.HDTSButton.SetActive(false);
         UI.JiaZai.AddComponent<UIPanel>();
         UI.loadController.gameObject.AddComponent<UIPanel>();
+        UI.leftTopController.mLeftTopBG2.alpha = 0;
         new GameObject("2_ShouFang").transform.parent = UI.LeftTaskPanel.transform.parent;
         foreach (string n in new[] { "newvipLevel1", "newvipLevel2" })
         {

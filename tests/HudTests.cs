@@ -24,7 +24,6 @@ public class HudTests
         Assert.Equal("[1转] Lv.52", l.Level.text);
         Assert.Equal("15320", string.Concat(l.powerSpriteList.Where(s => s.gameObject.activeSelf).Select(s => s.spriteName)));
         Assert.Equal("FemaleMaster", l.Portrait.spriteName);
-        l.mLeftTopBG2.alpha = 0;
         Scene.Server.Send("char\tmHp=250\tmGameMoney=312000000\tmAllce=4521\tmRebornLevel=2");
         Assert.True(Scene.StepUntil(() => l.lblHp.text == "25%"));
         Assert.Equal("80%", l.lblMp.text);
@@ -101,7 +100,6 @@ public class HudTests
         Assert.True(l.PeaceMode.alpha < 1);
         EngineHost.Run(4f);
         Assert.Equal(1f, l.PeaceMode.alpha);
-        l.mLeftTopBG2.alpha = 0;
         l.RebornlevelUp();
         EngineHost.Run(3.5f);
         Assert.InRange(l.mLeftTopBG2.alpha, 0.01f, 0.99f);
