@@ -50,10 +50,9 @@ public class EquipButton : MonoBehaviour
             {
                 if (isClick)
                 {
-                    // Dividing by timeScale keeps the hold threshold in real seconds when game
-                    // time is slowed or sped up, but a timeScale of zero makes this divide by
-                    // zero.
-                    _time += Time.deltaTime / Time.timeScale;
+                    // Unscaled time keeps the hold threshold in real seconds when game time is
+                    // slowed, sped up or paused.
+                    _time += Time.unscaledDeltaTime;
                     if (_time > 0.4f)
                     {
                         // The lift happens only if the finger has not already moved more than 2

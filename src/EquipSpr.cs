@@ -51,7 +51,7 @@ public class EquipSpr : MonoBehaviour
         {
             if (TheTexture.mainTexture == null)
             {
-                LoadingTime += Time.deltaTime / Time.timeScale;
+                LoadingTime += Time.unscaledDeltaTime;
                 // The 0.01 second threshold throttles the spin, so at typical frame rates it turns
                 // -8 degrees about once per frame.
                 if(LoadingTime >= 0.01f)

@@ -178,7 +178,7 @@ public class EquipUtil
 
     public static void AddItemEffect(UISprite ItemEffect,int quality,InterItem it = null)
     {
-        AddItemEffect(ItemEffect, GetEffectColor(quality), it);
+        AddItemEffect(ItemEffect, GetEffectColor(quality, it), it);
     }
     public static void AddItemEffect(UISprite ItemEffect, string EffectColor, InterItem it = null)
     {
@@ -207,7 +207,7 @@ public class EquipUtil
         int count = 4;
         int dimensions = 96;
         float speed = 0.15f;
-        if (ItemEffect.atlas== null)
+        if (ItemEffect.atlas== null || ItemEffect.atlas == Global.WuXingAtlas)
         {
             ItemEffect.atlas = Global.uiMsgReceive.Res_ItemEffect;
         }

@@ -148,8 +148,8 @@ public class HDTSController : MonoBehaviour
 		foreach (TaskActivityParam parse in mObjs)
 		{
 			// CountMin == 0 skips later events once one has matched, so the earliest listed event
-			// wins. An item with no hdtstime node leaves TaskActivityTimes null.
-			if (parse.TaskActivityTimes.Count > 0 && CountMin == 0)
+			// wins. An item with no hdtstime node leaves TaskActivityTimes null and is skipped.
+			if (parse.TaskActivityTimes != null && parse.TaskActivityTimes.Count > 0 && CountMin == 0)
 			{
 				if (1 < parse.TaskActivityTimes.Count)
 				{
@@ -158,15 +158,22 @@ public class HDTSController : MonoBehaviour
 						SetCountMin(parse.TaskActivityTimes[k]);
 						if (CountMin > 0)
 						{
-							int.TryParse(parse.Level.Replace("Lv.", string.Empty).Replace(" ", string.Empty), out NeededLevel);
+							int.TryParse(parse.Level?.Replace("Lv.", string.Empty).Replace(" ", string.Empty), out NeededLevel);
 							// GoPos index 3 is never sent; the fifth field uses index 4, or "none"
 							// when fewer than five parts exist.
-							if (parse.GoPos.Length > 2)
+							if (parse.GoPos != null && parse.GoPos.Length > 2)
 							{
 								if (parse.GoPos.Length > 4)
 									HDTS_MSG = parse.HDTSID + "#" + parse.GoPos[0] + "#" + parse.GoPos[1] + "#" + parse.GoPos[2] + "#" + parse.GoPos[4] + "#" + parse.Desp + "#local:" + parse.HDTSID + ".png#" + parse.Drop + "?||Local_Msg";
 								else
 									HDTS_MSG = parse.HDTSID + "#" + parse.GoPos[0] + "#" + parse.GoPos[1] + "#" + parse.GoPos[2] + "#none#" + parse.Desp + "#local:" + parse.HDTSID + ".png#" + parse.Drop + "?||Local_Msg";
+								if (parse.HDTSID == "3")
+								{
+									if (Global.mInterClient == null || Global.mInterClient.mWarState != 1)
+									{
+										HDTS_MSG = string.Empty;
+									}
+								}
 							}
 							break;
 						}
@@ -177,8 +184,8 @@ public class HDTSController : MonoBehaviour
 					SetCountMin(parse.TaskActivityTimes[0]);
 					if (CountMin > 0)
 					{
-						int.TryParse(parse.Level.Replace("Lv.", string.Empty).Replace(" ", string.Empty), out NeededLevel);
-						if (parse.GoPos.Length > 2)
+						int.TryParse(parse.Level?.Replace("Lv.", string.Empty).Replace(" ", string.Empty), out NeededLevel);
+						if (parse.GoPos != null && parse.GoPos.Length > 2)
 						{
 							if (parse.GoPos.Length > 4)
 								HDTS_MSG = parse.HDTSID + "#" + parse.GoPos[0] + "#" + parse.GoPos[1] + "#" + parse.GoPos[2] + "#" + parse.GoPos[4] + "#" + parse.Desp + "#local:" + parse.HDTSID + ".png#" + parse.Drop + "?||Local_Msg";
@@ -408,13 +415,13 @@ public class HDTSController : MonoBehaviour
 					}
 				}
 			}
-			// Runs even when the version text is not numeric, but never when the version request
-			// itself fails, so LoadXmlDown stays false in that case.
+			// Runs even when the version text is not numeric.
 			GetData();
 		}
 		else
 		{
 			Debug.Log("GetActivityVersionError:" + getVersion.error);
+			GetData();
 		}
 	}
 

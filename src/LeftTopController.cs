@@ -95,14 +95,13 @@ public class LeftTopController : MonoBehaviour
 
     /// <summary>
     /// Writes the gold and ingot labels in short form via Global.GetShortNum. With no client or
-    /// main character it writes "0" to Label_Coin and Label_GameMoney, not to lblJinbi and
-    /// lblYuanbao.
+    /// main character it writes "0" to both.
     /// </summary>
     void UpdateMoney()
     {
         if (Global.mInterClient == null || Global.mInterClient.mMainCharacter == null)
         {
-            Label_GameMoney.text = Label_Coin.text = "0";
+            lblYuanbao.text = lblJinbi.text = "0";
             return;
         }
         // The "as" cast gives null if the main character is not an InterGhost, and the next line
@@ -141,9 +140,7 @@ public class LeftTopController : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         NewVipStatusChange();
         SetPortrait();
-        // "PeaceButton" matches no case label in modeButton (they carry a digit prefix), so this
-        // call sets no attack mode.
-        modeButton("PeaceButton");
+        modeButton("0.PeaceButton");
         UpdatePower();
         Level.text = "[" + Global.mInterClient.mMainCharacter.mRebornLevel.ToString() + "转] Lv." + Global.mInterClient.mMainCharacter.mLevel.ToString();
 
@@ -222,9 +219,8 @@ public class LeftTopController : MonoBehaviour
     {
         if (Global.mInterClient == null || Global.mInterClient.mMainCharacter == null) return;
 
-        // Dividing by timeScale keeps the one-second VIP refresh on real time; a timeScale of 0
-        // would divide by zero.
-        mUpdateTime += Time.deltaTime / Time.timeScale;
+        // Unscaled time keeps the one-second VIP refresh on real time, also while paused.
+        mUpdateTime += Time.unscaledDeltaTime;
         if (mUpdateTime > 1)
         {
             mUpdateTime = 0;
@@ -384,7 +380,7 @@ public class LeftTopController : MonoBehaviour
         bool alphaUp = false;
         while (AttackModePromptTime > 0)
         {
-            AttackModePromptTime -= Time.deltaTime / Time.timeScale;
+            AttackModePromptTime -= Time.unscaledDeltaTime;
             if (alphaUp)
             {
                 PeaceMode.alpha += 0.05f;

@@ -215,9 +215,10 @@ public class MonthCard : MonoBehaviour {
 			Texture2D tex = Global.byte2texture(a);
 			if(tex != null){
 				// Icons are shared by IconID, so each icon gets one material. The texture from a
-				// repeat download is not used.
+				// repeat download is destroyed.
 				if(ItemMat.ContainsKey(lp.IconID)){
 					lp.ItemTex.material = ItemMat[lp.IconID];
+					Destroy(tex);
 				}
 				else{
 					Material newMaterial = new Material(Item_Shader);

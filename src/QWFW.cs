@@ -53,9 +53,9 @@ public class QWFW : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(SelectedEffect.atlas!=null){
-			// Dividing by timeScale keeps the animation at real-time speed when the game is
-			// slowed. A timeScale of 0 gives infinity, so the sprite then changes on every frame.
-			mTime+=Time.deltaTime/Time.timeScale;
+			// Unscaled time keeps the animation at real-time speed when the game is slowed or
+			// paused.
+			mTime+=Time.unscaledDeltaTime;
 			if(mTime>=_UIMsgReceive.SelectedEffectTime){
 				mTime=0;
 				SelectedState++;
@@ -170,6 +170,7 @@ public class QWFW : MonoBehaviour {
 			if(tex != null){
 				if(ItemMat.ContainsKey(lp.IconID)){
 					lp.ItemTex.material = ItemMat[lp.IconID];
+					Destroy(tex);
 				}
 				else{
 					Material newMaterial = new Material(Item_Shader);
@@ -241,6 +242,7 @@ public class QWFW : MonoBehaviour {
 			if(tex != null){
 				if(ItemMat.ContainsKey(lp.IconID)){
 					lp.ItemTex.material = ItemMat[lp.IconID];
+					Destroy(tex);
 				}
 				else{
 					Material newMaterial = new Material(Item_Shader);

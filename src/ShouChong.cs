@@ -53,7 +53,7 @@ public class ShouChong : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(SelectedEffect.atlas!=null){
-			mTime+=Time.deltaTime/Time.timeScale;
+			mTime+=Time.unscaledDeltaTime;
 			if(mTime>=_UIMsgReceive.SelectedEffectTime){
 				mTime=0;
 				SelectedState++;
@@ -76,10 +76,10 @@ public class ShouChong : MonoBehaviour {
 		msg = msg.Replace("]","#");
 		string[] a = msg.Split('?')[0].Split(':');
 		for(int i=0; i<a.Length; i++){
-			// An empty tier, for example from a trailing ':', stops parsing. Any later tiers and
-			// the overlay hide below are skipped.
+			// An empty tier, for example from a trailing ':', stops parsing; any later tiers are
+			// skipped.
 			if(a[i] == string.Empty){
-				return;
+				break;
 			}
 			System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex("#(.*?)#");
 			System.Text.RegularExpressions.MatchCollection mc = r.Matches (a[i]);
@@ -182,6 +182,7 @@ public class ShouChong : MonoBehaviour {
 			if(tex != null){
 				if(ItemMat.ContainsKey(lp.IconID)){
 					lp.ItemTex.material = ItemMat[lp.IconID];
+					Destroy(tex);
 				}
 				else{
 					Material newMaterial = new Material(Item_Shader);
@@ -284,6 +285,7 @@ public class ShouChong : MonoBehaviour {
 			if(tex != null){
 				if(ItemMat.ContainsKey(lp.IconID)){
 					lp.ItemTex.material = ItemMat[lp.IconID];
+					Destroy(tex);
 				}
 				else{
 					Material newMaterial = new Material(Item_Shader);

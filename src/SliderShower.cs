@@ -23,7 +23,7 @@ public class SliderShower : MonoBehaviour
             Color c = mSpriteLabel.color;
             mSpriteLabel.color = new Color(c.r, c.g, c.b, 0.4f);
 
-            timeElapsed += Time.deltaTime / Time.timeScale;
+            timeElapsed += Time.unscaledDeltaTime;
             currentValue = Mathf.Lerp(0, 1, timeElapsed / time);
             mUISlider.value = currentValue;
             // The run ends at 0.99, so the bar snaps to a full 1 and the label goes back to full

@@ -200,6 +200,8 @@ public class XiangQian : MonoBehaviour
             }
             else
             {
+                mXQTarget = null;
+                it = null;
                 for (int i = 0; i < Gems.Count; i++)
                 {
                     Gems[i].gameObject.SetActive(true);

@@ -24,6 +24,7 @@ public class HudTests
         Assert.Equal("[1转] Lv.52", l.Level.text);
         Assert.Equal("15320", string.Concat(l.powerSpriteList.Where(s => s.gameObject.activeSelf).Select(s => s.spriteName)));
         Assert.Equal("FemaleMaster", l.Portrait.spriteName);
+        Assert.True(Scene.Received("ChangeAttackMode\t101"));
         Scene.Server.Send("char\tmHp=250\tmGameMoney=312000000\tmAllce=4521\tmRebornLevel=2");
         Assert.True(Scene.StepUntil(() => l.lblHp.text == "25%"));
         Assert.Equal("80%", l.lblMp.text);
@@ -37,7 +38,7 @@ public class HudTests
     [Fact]
     public void ModePanelMarksCurrentModeSendsChosenModeAndClosesOnSecondTouch()
     {
-        UIMsgReceive ui = Scripts.Load(Me + "\non ChangeAttackMode\t101\nattackmode\t101\n");
+        UIMsgReceive ui = Scripts.Load(Me + "\non ChangeAttackMode\t100\nattackmode\t100\n");
         LeftTopOther prefab = EngineHost.Build<LeftTopOther>("OtherPanel", 1, true);
         LeftTopSendMsg[] buttons = { prefab.AllButton, prefab.CampButton, prefab.Evilutton, prefab.Guildutton, prefab.PeaceButton, prefab.TeamButton };
         string[] names = { "5.AllButton", "2.CampButton", "1.EvilButton", "3.GuildButton", "0.PeaceButton", "4.TeamButton" };
@@ -53,9 +54,9 @@ public class HudTests
         l.SendMessage("ShowModePanel", null);
         LeftTopOther panel = l.GetComponentsInChildren<LeftTopOther>().Single();
         Assert.Equal("1.EvilButton", panel.mTips.parent.name);
-        EngineHost.Click(panel.PeaceButton.gameObject);
-        Assert.True(Scene.Received("ChangeAttackMode\t101"));
-        Assert.True(Scene.StepUntil(() => Global.mInterClient.mMainCharacter.mAttackMode == 101));
+        EngineHost.Click(panel.AllButton.gameObject);
+        Assert.True(Scene.Received("ChangeAttackMode\t100"));
+        Assert.True(Scene.StepUntil(() => Global.mInterClient.mMainCharacter.mAttackMode == 100));
         AFEngine.MsgDispatch.Dispatch(AFEngine.MsgType.GAME_MOUSE_BEGIN, 11);
         EngineHost.Step();
         Assert.Single(l.GetComponentsInChildren<LeftTopOther>());
@@ -142,6 +143,10 @@ public class HudTests
         EngineHost.Run(0.6f);
         Assert.Equal(1f, bar.mUISlider.value);
         Assert.Equal(1f, bar.mSpriteLabel.color.a);
+        Time.timeScale = 0;
+        bar.Restart();
+        EngineHost.Run(0.8f);
+        Assert.Equal(1f, bar.mUISlider.value);
     }
 
     class Receiver : MonoBehaviour

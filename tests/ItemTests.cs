@@ -146,6 +146,19 @@ public class ItemRuleTests
         Assert.Equal(head, color);
     }
 
+    [Fact]
+    public void QualityGlowTakesTheElementAndAReusedSpriteLeavesItsAtlas()
+    {
+        Scripts.Load(Scripts.Connect);
+        UISprite fx = new GameObject("fx").AddComponent<UISprite>();
+        EquipUtil.AddItemEffect(fx, 3, new InterItem { activeFlag = 1, rankAttrFlag = 3500 });
+        Assert.Equal("shui_0", fx.spriteName);
+        Assert.Same(Global.WuXingAtlas, fx.atlas);
+        EquipUtil.AddItemEffect(fx, 3);
+        Assert.Same(Scene.UI.Res_ItemEffect, fx.atlas);
+        Assert.Equal("Yellow", fx.GetComponent<TipsEffectUV>().mHead);
+    }
+
     [Theory, InlineData(99, 1, true), InlineData(52, 2, true), InlineData(53, 2, false), InlineData(1, 3, false)]
     public void TipMarksLevelByRebornThenLevel(int needLevel, int needReborn, bool enough)
     {

@@ -127,7 +127,7 @@ public class ShopTests
         Assert.Equal(state != "D", win.LQButton[0].GetComponent<Collider>().enabled);
         if (button != null) Assert.Equal(button, win.LQButtonBG[0].spriteName);
         Assert.Equal("", win.JiaZhi[2].text);
-        Assert.True(Scene.UI.JiaZai.activeSelf);
+        Assert.False(Scene.UI.JiaZai.activeSelf);
     }
 
     [Fact]

@@ -43,7 +43,7 @@ public class SystemTests
     public void EventButtonFollowsScheduleSourceTimeLevelAndWarState(string version, bool cached, int h, int m, int lv, int reborn, int war, string label)
     {
         string dir = Directory.CreateTempSubdirectory().FullName, url = StaticData.MAINURL, save = StaticData.SavePath;
-        byte[] xml = Encoding.UTF8.GetBytes("<xml><item><hdtsid>5</hdtsid><hdtstime>1030-1215</hdtstime><position>龙城_1_2_0_使者</position>" +
+        byte[] xml = Encoding.UTF8.GetBytes("<xml><item><hdtsid>4</hdtsid></item><item><hdtsid>5</hdtsid><hdtstime>1030-1215</hdtstime><position>龙城_1_2_0_使者</position>" +
             "<level>Lv.30</level><reward>经验</reward><desp>五</desp></item></xml>");
         Global.WriteBytes(dir + "/content/data/xml/TesewanfaXml/activityversion.inf", Encoding.UTF8.GetBytes(version));
         Global.WriteBytes(dir + "/content/data/xml/TesewanfaXml/rchd.xml", xml);

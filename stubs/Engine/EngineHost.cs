@@ -40,6 +40,7 @@ namespace UnityEngine
         public static void Step(float dt = 0.05f)
         {
             Time.deltaTime = dt * Time.timeScale;
+            Time.unscaledDeltaTime = dt;
             Time.time += Time.deltaTime;
             sFrame++;
             List<MonoBehaviour> live = new List<MonoBehaviour>();
@@ -74,7 +75,7 @@ namespace UnityEngine
             sPrefabs.Clear(); sInvokes.Clear(); sRoutines.Clear(); sDoomed.Clear();
             AndroidJavaClass.sClasses.Clear();
             PlayerPrefs.sInts.Clear();
-            Time.time = 0; Time.deltaTime = 0; Time.timeScale = 1; sFrame = 0;
+            Time.time = 0; Time.deltaTime = Time.unscaledDeltaTime = 0; Time.timeScale = 1; sFrame = 0;
         }
 
         public static void RegisterPrefab(string path, Object obj)
