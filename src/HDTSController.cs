@@ -415,14 +415,13 @@ public class HDTSController : MonoBehaviour
 					}
 				}
 			}
-			// Runs even when the version text is not numeric.
-			GetData();
 		}
 		else
 		{
 			Debug.Log("GetActivityVersionError:" + getVersion.error);
-			GetData();
 		}
+		// Runs whether or not the version check succeeded, so the cached or bundled copy loads.
+		GetData();
 	}
 
 	void GetData()
