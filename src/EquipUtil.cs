@@ -52,8 +52,8 @@ public class EquipUtil
 
     public static bool IsEnoughLevelToEquip(InterItemDef itemDef)
     {
-        int level = ((InterGhost)Global.mInterClient.mMainCharacter).mLevel;
-	    int rebornLevel = ((InterGhost) Global.mInterClient.mMainCharacter).mRebornLevel;
+        int level = Global.mInterClient.mMainCharacter.mLevel;
+	    int rebornLevel = Global.mInterClient.mMainCharacter.mRebornLevel;
 	    int needLevel = itemDef.mNeedParam;
 	    int needRebornLevel = itemDef.mNeedParam2;
         // A higher rebirth level meets the requirement at any character level; at an equal rebirth
@@ -110,12 +110,12 @@ public class EquipUtil
         // in the callback with the sprite as its parameter.
         if (!Global.mInterClient.mItemDesp2.ContainsKey(item.mTypeID))
         {
-            EquipUtil.GetDesp((int)item.mTypeID, AuToSetSpriteTag, sprite);
+            EquipUtil.GetDesp(item.mTypeID, AuToSetSpriteTag, sprite);
             return;
         }
         #endregion
 
-        int typeID = (int)item.mTypeID;
+        int typeID = item.mTypeID;
         InterItemDef itemDef = Global.mInterClient.mItemDesp2[typeID];
 
         SetEquipTag(sprite, itemDef);

@@ -108,7 +108,7 @@ public class HDTSController : MonoBehaviour
 		if (CountMin > 0)
 		{
 			// Players below the event level can still open it once they have any rebirth level.
-			if (((InterMsg.InterGhost)Global.mInterClient.mMainCharacter).mLevel >= NeededLevel || ((InterMsg.InterGhost)Global.mInterClient.mMainCharacter).mRebornLevel > 0)
+			if (Global.mInterClient.mMainCharacter.mLevel >= NeededLevel || Global.mInterClient.mMainCharacter.mRebornLevel > 0)
 			{
 				if (!string.IsNullOrEmpty(HDTS_MSG))
 				{
@@ -208,7 +208,7 @@ public class HDTSController : MonoBehaviour
 		}
 		if (CountMin > 0)
 		{
-			if (((InterMsg.InterGhost)Global.mInterClient.mMainCharacter).mLevel >= NeededLevel || ((InterMsg.InterGhost)Global.mInterClient.mMainCharacter).mRebornLevel > 0)
+			if (Global.mInterClient.mMainCharacter.mLevel >= NeededLevel || Global.mInterClient.mMainCharacter.mRebornLevel > 0)
 			{
 				if (!string.IsNullOrEmpty(HDTS_MSG))
 				{

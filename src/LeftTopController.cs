@@ -104,10 +104,7 @@ public class LeftTopController : MonoBehaviour
             lblYuanbao.text = lblJinbi.text = "0";
             return;
         }
-        // The "as" cast gives null if the main character is not an InterGhost, and the next line
-        // would then throw.
-        InterGhost main = Global.mInterClient.mMainCharacter as InterGhost;
-        int num = main.mGameMoney;
+        int num = Global.mInterClient.mMainCharacter.mGameMoney;
         lblJinbi.text = Global.GetShortNum(num);
         num = Global.mInterClient.mMainCharacter.mVCoin;
         lblYuanbao.text = Global.GetShortNum(num);

@@ -426,7 +426,7 @@ public class XiangQian : MonoBehaviour
             InterItem item = v.Value as InterItem;
             if (item != null && item.mPosition >= 0 && item.mPosition <= 100)
             {
-                gems.Add(new SimpleInterItem(v.Value as InterMsg.InterItem));
+                gems.Add(new SimpleInterItem(item));
             }
         }
         //遍历镶嵌任务列表，取任务需要的宝石
@@ -444,7 +444,7 @@ public class XiangQian : MonoBehaviour
                 SimpleInterItem gem = gems[j];
                 if (gem.itemTypeID == InlayTask[i])
                 {
-                    Result[i] = Convert.ToInt32(gem.pos);
+                    Result[i] = gem.pos;
                     // Stack counts are used up as holes claim them. If holes 0 and 1 both want
                     // type 7 and one stack of 2 sits at slot 3, both get 3. With a stack of 1, the
                     // second hole stays at int.MaxValue.
@@ -950,14 +950,13 @@ public class XiangQianDisplayPanel : MonoBehaviour
     private Dictionary<int, string> spriteNameDic;
     public XiangQianDisplayPanel()
     {
-        Dictionary<int, string> dic = new Dictionary<int, string>();
-        dic.Add(5, "wumang");
-        dic.Add(6, "liuhe");
-        dic.Add(7, "qiyao");
-        dic.Add(8, "bamianweifeng");
-        dic.Add(9, "jiutianlanyue");
-        dic.Add(10, "shifangjumie");
-        spriteNameDic = dic;
+        spriteNameDic = new Dictionary<int, string>();
+        spriteNameDic.Add(5, "wumang");
+        spriteNameDic.Add(6, "liuhe");
+        spriteNameDic.Add(7, "qiyao");
+        spriteNameDic.Add(8, "bamianweifeng");
+        spriteNameDic.Add(9, "jiutianlanyue");
+        spriteNameDic.Add(10, "shifangjumie");
     }
     void Start()
     {
