@@ -3,6 +3,7 @@ using InterMsg;
 using System;
 using System.Collections.Generic;
 using AFEngine;
+using INTERMSG_LOCAL;
 
 /// <summary>
 /// Holiday shop window that shows two outfit panels built from one server message.
@@ -17,18 +18,18 @@ public class NewYearEquip : MonoBehaviour {
     public UILabel labelDesc;
 
     void Start() {
-        // Asks for the shop contents, and the reply arrives as message 3328 with window 74.
+        // Asks for the shop contents, and the reply arrives as message WND_NPCTALK with window 74.
         Global.mInterClient.IconTalk("newyeargoods", String.Empty, "100");
     }
 
     void OnEnable() {
-        MsgDispatch.AddListener(3328, new Action<object>(OnNpcTalkWindow));
+        MsgDispatch.AddListener((uint)MSGID.WND_NPCTALK, new Action<object>(OnNpcTalkWindow));
     }
 
     void OnDisable() {
         // A new delegate to the same instance method compares equal, so this removes the listener
         // added in OnEnable.
-        MsgDispatch.RemoveListener(3328, new Action<object>(OnNpcTalkWindow));
+        MsgDispatch.RemoveListener((uint)MSGID.WND_NPCTALK, new Action<object>(OnNpcTalkWindow));
     }
 
     private void OnNpcTalkWindow(object param) {

@@ -280,7 +280,7 @@ public partial class UIMsgReceive : MonoBehaviour
         {
             // The prompt is opened through uiToui rather than directly. Any open reconnect panel
             // has already been closed above, so the two prompts never show together.
-            param.msgType = 0x2000;
+            param.msgType = NONETWORKTIPS;
             this.uiToui(param);
         }
         if (itemTipPanel.gameObject.activeSelf)
