@@ -110,7 +110,7 @@ public class EquipUtil
         // in the callback with the sprite as its parameter.
         if (!Global.mInterClient.mItemDesp2.ContainsKey(item.mTypeID))
         {
-            EquipUtil.GetDesp(item.mTypeID, AuToSetSpriteTag, sprite);
+            EquipUtil.GetDesp(item.mTypeID, AutoSetSpriteTag, sprite);
             return;
         }
         #endregion
@@ -121,7 +121,7 @@ public class EquipUtil
         SetEquipTag(sprite, itemDef);
     }
 
-    private static void AuToSetSpriteTag(InterMsg.InterItemDef itemDef, object param)
+    private static void AutoSetSpriteTag(InterMsg.InterItemDef itemDef, object param)
     {
         UISprite sprite = (UISprite)param;
         SetEquipTag(sprite, itemDef);

@@ -49,7 +49,7 @@ public class EquipUtilHelper : MonoBehaviour
             times++;
             if (times > 5)
             {
-                ErrorDubug("" + typeID);
+                ErrorDebug("" + typeID);
                 yield break;
             }
         }
@@ -87,7 +87,7 @@ public class EquipUtilHelper : MonoBehaviour
             times++;
             if (times > 5)
             {
-                ErrorDubug(name);
+                ErrorDebug(name);
                 yield break;
             }
         }
@@ -151,7 +151,7 @@ public class EquipUtilHelper : MonoBehaviour
         }
         return true;
     }
-    private void ErrorDubug(string content)
+    private void ErrorDebug(string content)
     {
         Debug.LogError("GetItemDesp gave up: " + content);
     }

@@ -129,7 +129,6 @@ public class NewYearEquipGrid : MonoBehaviour {
         spriteTitle.spriteName = spriteName;
     }
 
-    private static Dictionary<string, int> qc;
 
     public void OnButton1Click() {
         // The price shown comes from the label text, so it matches what was set in SetPrice.

@@ -170,11 +170,11 @@ public class XiangQian : MonoBehaviour
                 //显示菊花特效
                 float _value = 360;
                 //动画时间
-                TweenRotation TweenRtation = UITweener.Begin<TweenRotation>(EquipLoading.gameObject, 100000);
+                TweenRotation tweenRotation = UITweener.Begin<TweenRotation>(EquipLoading.gameObject, 100000);
                 //起始角度
-                TweenRtation.from = Vector3.zero;
+                tweenRotation.from = Vector3.zero;
                 //结束角度
-                TweenRtation.to = new Vector3(0, 0, -100000 * _value);
+                tweenRotation.to = new Vector3(0, 0, -100000 * _value);
                 Global.netload.LoadData(iconurl, new LoadCallback(LoadDone), null);
 
                 SelectedEquipName.color = value.mName.color;
@@ -733,11 +733,11 @@ public class XiangQian : MonoBehaviour
         ZhuangBei.gameObject.SetActive(false);
         // Removing SpringPanel and zeroing the clip offset stops any scroll movement left over
         // from the old list, so the new list starts at the top.
-        SpringPanel star1 = ZhuangBei.gameObject.GetComponent<SpringPanel>();
+        SpringPanel springPanel = ZhuangBei.gameObject.GetComponent<SpringPanel>();
 
-        if (star1 != null)
+        if (springPanel != null)
         {
-            Destroy(star1);
+            Destroy(springPanel);
         }
         UIPanel p = ZhuangBei.gameObject.GetComponent<UIPanel>();
         p.clipOffset = Vector2.zero;
@@ -904,12 +904,12 @@ public class XiangQian : MonoBehaviour
         InterItemDef def;
         if (Global.mInterClient.mItemDesp2.TryGetValue(typeID, out def))
         {
-            InterItem v_e_interitem = it;
+            InterItem effectItem = it;
             if (InterItemDef.IsGemStone(def.mTypeID))//宝石
             {
-                v_e_interitem = null;
+                effectItem = null;
             }
-            return EquipUtil.GetEffectColor(def.mQuality, v_e_interitem);
+            return EquipUtil.GetEffectColor(def.mQuality, effectItem);
         }
         return String.Empty;
     }
