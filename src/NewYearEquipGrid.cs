@@ -129,7 +129,6 @@ public class NewYearEquipGrid : MonoBehaviour {
         spriteTitle.spriteName = spriteName;
     }
 
-
     public void OnButton1Click() {
         // The price shown comes from the label text, so it matches what was set in SetPrice.
         uiMsgReceive.confirmWindow.Init("是否花费" + labelPrice1.text + "元宝购买？", OnBuy1, null, "确认提示", 
